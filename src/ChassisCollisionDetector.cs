@@ -50,6 +50,15 @@ public class ChassisCollisionDetector : MonoBehaviour {
 
     }
 
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        // Reaching the goal ends the run; EndStage turns IsGameOn off, so this happens once.
+        if (other.gameObject.tag.Equals("goal") && GameManager.Instance.IsGameOn)
+        {
+            GameManager.Instance.EndStage(true);
+        }
+    }
+
     private static void PlayCollisionSound(AudioSource source)
     {
         float time = Time.realtimeSinceStartup;

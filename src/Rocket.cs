@@ -1,6 +1,35 @@
 using UnityEngine;
 
 /// <summary>
+/// Serialisable snapshot of a rocket's start position and start rotation.
+/// </summary>
+public class RocketData
+{
+    public float X, Y;
+    public float Rotation;
+
+    public RocketData()
+    {
+        X = 0;
+        Y = 0;
+        Rotation = 0;
+    }
+
+    public RocketData(Rocket rocket)
+    {
+        X = rocket.StartX;
+        Y = rocket.StartY;
+        Rotation = rocket.StartRotation;
+    }
+
+    public override string ToString()
+    {
+        // Colon-separated as "x:y:rotation", e.g. "1.5:2:30".
+        return (X + ":" + Y + ":" + Rotation);
+    }
+}
+
+/// <summary>
 /// Rocket is attached to the anchor
 /// </summary>
 public class Rocket : MonoBehaviour

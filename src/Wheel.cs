@@ -217,9 +217,9 @@ public class Wheel : MonoBehaviour
         {
             joint.motor = new JointMotor2D { maxMotorTorque = MotorTorque, motorSpeed = MotorSpeed };
         }
-        // Motor settings are kept but off; something else must turn useMotor on to drive the
-        // wheel.
-        joint.useMotor = false;
+        // The motor is on for motored wheels; their body is frozen while building, so they only
+        // drive during a run.
+        joint.useMotor = isMotored;
 
         var script = wheel.AddComponent<Wheel>();
         script.IsMotored = isMotored;
