@@ -48,6 +48,18 @@ public abstract class GameTest : IDisposable
         get { return PlayerLoop.SceneName; }
     }
 
+    /// <summary>The building handler of the open stage.</summary>
+    protected static BuildingHandler Handler
+    {
+        get { return GameObject.Find("Stage").GetComponent<BuildingHandler>(); }
+    }
+
+    /// <summary>A world point at this offset from the robot.</summary>
+    protected static Vector3 NearBot(float x, float y)
+    {
+        return GameObject.Find("Bot").transform.position + new Vector3(x, y, 0);
+    }
+
     protected static string Do(string command)
     {
         return Host.Execute(command);
@@ -76,6 +88,22 @@ public abstract class GameTest : IDisposable
     {
         var p = UnityEngine.Camera.main.WorldToScreenPoint(world);
         return Do("click " + (int)Math.Round(p.x) + " " + (int)Math.Round(UnityEngine.Screen.height - p.y));
+    }
+
+    /// <summary>From the main menu to the planet menu.</summary>
+    protected static void OpenPlanetMenu()
+    {
+        Do("wait 1");
+        Click("start");
+        Do("wait 1");
+    }
+
+    /// <summary>From the main menu through the planet menu to a planet's stage menu.</summary>
+    protected static void OpenStageMenu(string planet)
+    {
+        OpenPlanetMenu();
+        Do("send PlanetMenu Open" + planet);
+        Do("wait 1");
     }
 
     /// <summary>From the main menu, through the planet and stage menus (and help), into a stage.</summary>

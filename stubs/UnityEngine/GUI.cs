@@ -11,7 +11,6 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Texture2D background { get; set; }
-        public Color textColor { get; set; } = Color.white;
     }
 
     public class GUIStyle

@@ -8,16 +8,15 @@ namespace UnityEngine
 
     public static class Input
     {
-        private static bool _held, _down, _up;
+        private static bool _held, _up;
         private static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 
         /// <summary>The pointer in pixels from the bottom left of the screen.</summary>
         public static Vector3 mousePosition { get; set; }
 
-        /// <summary>Host: the pointer button goes down or up; the edge lasts one frame.</summary>
+        /// <summary>Host: the pointer button goes down or up; a release lasts one frame.</summary>
         public static void SetMouseButton(bool pressed)
         {
-            _down |= pressed && !_held;
             _up |= !pressed && _held;
             _held = pressed;
         }
@@ -30,13 +29,13 @@ namespace UnityEngine
 
         internal static void Release()
         {
-            _held = _down = _up = false;
+            _held = _up = false;
             KeysDown.Clear();
         }
 
         internal static void EndFrame()
         {
-            _down = _up = false;
+            _up = false;
             KeysDown.Clear();
         }
 

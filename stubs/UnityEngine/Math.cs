@@ -20,15 +20,6 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 
-        public Vector2 normalized
-        {
-            get
-            {
-                float m = magnitude;
-                return m > 1e-5f ? this / m : zero;
-            }
-        }
-
         public float SqrMagnitude()
         {
             return sqrMagnitude;
@@ -37,11 +28,6 @@ namespace UnityEngine
         public static float Dot(Vector2 a, Vector2 b)
         {
             return a.x * b.x + a.y * b.y;
-        }
-
-        public static float Distance(Vector2 a, Vector2 b)
-        {
-            return (a - b).magnitude;
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
@@ -204,7 +190,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1, 1);
-        public static Color black => new Color(0, 0, 0, 1);
         public static Color red => new Color(1, 0, 0, 1);
         public static Color green => new Color(0, 1, 0, 1);
         public static Color clear => new Color(0, 0, 0, 0);
@@ -246,16 +231,11 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public float xMin => Math.Min(x, x + width);
-        public float xMax => Math.Max(x, x + width);
-        public float yMin => Math.Min(y, y + height);
-        public float yMax => Math.Max(y, y + height);
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
 
         // Inside includes the low edges and excludes the high ones.
         public bool Contains(Vector2 point)
         {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+            return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
 
         public override string ToString()
@@ -284,11 +264,8 @@ namespace UnityEngine
         // Halves round to the even neighbour, as .NET does.
         public static float Round(float f) => (float)Math.Round(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static float Floor(float f) => (float)Math.Floor(f);
 
-        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
-        public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;
 
         public static float Lerp(float a, float b, float t)
         {

@@ -135,16 +135,16 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a Unity message (Start, Update, OnGUI, ...) if the behaviour has one.</summary>
-        internal static void Call(MonoBehaviour b, string message, params object[] args)
+        internal static void Call(MonoBehaviour b, string message)
         {
             if (b.destroyed)
             {
                 return;
             }
-            var method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null);
+            var method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             try
             {
-                method?.Invoke(b, args);
+                method?.Invoke(b, null);
             }
             catch (TargetInvocationException e)
             {
