@@ -150,7 +150,9 @@ public static class Host
         var text = new StringBuilder("scene " + PlayerLoop.SceneName + "\n");
         foreach (var control in GUI.Drawn.OrderByDescending(c => c.Depth))
         {
-            text.AppendLine("  " + control.Kind + " " + Format(control.Rect) + " " + control.Content);
+            // A button shows the skin it is drawn with: a stage menu's skins tell open and locked stages apart.
+            var skin = control.Kind.EndsWith("Button") ? " [" + control.Skin + "]" : string.Empty;
+            text.AppendLine("  " + control.Kind + " " + Format(control.Rect) + " " + control.Content + skin);
         }
         var camera = UnityEngine.Camera.main;
         foreach (var renderer in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.enabled && r.sprite != null))

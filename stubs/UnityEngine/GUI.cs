@@ -52,6 +52,7 @@ namespace UnityEngine
         public string Kind;
         public Rect Rect;
         public string Content;
+        public string Skin;
         public int Depth;
     }
 
@@ -90,7 +91,7 @@ namespace UnityEngine
         {
             var offset = Groups.Count > 0 ? Groups.Peek() : Vector2.zero;
             var screen = new Rect(rect.x + offset.x, rect.y + offset.y, rect.width, rect.height);
-            Drawn.Add(new GUIControl { Kind = kind, Rect = screen, Content = content, Depth = depth });
+            Drawn.Add(new GUIControl { Kind = kind, Rect = screen, Content = content, Skin = skin.name, Depth = depth });
             return screen;
         }
 
