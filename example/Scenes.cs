@@ -1,5 +1,3 @@
-using System.Linq;
-using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 

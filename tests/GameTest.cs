@@ -109,11 +109,7 @@ public abstract class GameTest : IDisposable
     /// <summary>From the main menu, through the planet and stage menus (and help), into a stage.</summary>
     protected static void OpenStage(string planet, int stage)
     {
-        Do("wait 1");
-        Click("start");
-        Do("wait 1");
-        Do("send PlanetMenu Open" + planet);
-        Do("wait 1");
+        OpenStageMenu(planet);
         Click(stage.ToString());
         Do("wait 1");
         if (Scene == "HelpScene")
