@@ -97,11 +97,6 @@ namespace UnityEngine
             PlayerLoop.Objects.Add(this);
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return _active; }
