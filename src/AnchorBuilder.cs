@@ -9,7 +9,6 @@ using UnityEngine;
 /// </summary>
 public class AnchorBuilder
 {
-    private static Sprite _anchorTex;
     private static PhysicsMaterial2D _anchorMaterial;
 
     private BuildingHandler _handler;
@@ -19,18 +18,6 @@ public class AnchorBuilder
     // the link of a shadow anchor, and the anchor that was selected when it was made
     private BaseJoint _shadowJoint;
     private GameObject _previous;
-
-    private static Sprite AnchorTexture
-    {
-        get
-        {
-            if (_anchorTex == null)
-            {
-                _anchorTex = Resources.Load<Sprite>("Textures/anchor");
-            }
-            return _anchorTex;
-        }
-    }
 
     private static PhysicsMaterial2D AnchorMaterial
     {
@@ -178,7 +165,7 @@ public class AnchorBuilder
 
         var renderer = anchor.AddComponent<SpriteRenderer>();
         renderer.sortingOrder = 2;
-        renderer.sprite = AnchorTexture;
+        renderer.sprite = Utils.AnchorTexture;
         // frozen while building
         anchor.AddComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
 

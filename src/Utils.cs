@@ -11,7 +11,8 @@ public static class Utils
     private static Sprite _rollTex;
     private static Sprite _rocketTex;
 
-    private static Sprite AnchorTexture
+    // also the sprite AnchorBuilder gives new anchors
+    public static Sprite AnchorTexture
     {
         get
         {
