@@ -225,7 +225,7 @@ public static class Scenes
             anchor.AddComponent<CircleCollider2D>().sharedMaterial = Resources.Load<PhysicsMaterial2D>("PhysicMaterials/Anchor");
             var hinge = anchor.AddComponent<HingeJoint2D>();
             hinge.connectedBody = botBody;
-            hinge.connectedAnchor = new Vector2(i == 0 ? -0.7f : 0.7f, -0.9f);
+            hinge.connectedAnchor = new Vector2(i == 0 ? -0.5f : 0.5f, -1f);
             anchor.AddComponent<Anchor>();
             handler.Anchors.Add(anchor);
         }

@@ -6,7 +6,7 @@ using Xunit;
 public class BuildingTests : GameTest
 {
     // On Moon 1 the robot is at (-12, 1.5), its body 1.2 x 0.8; the build area is 6 x 4 around it
-    // and the fixed anchors are 0.7 to each side and 0.9 below.
+    // and the fixed anchors are 0.5 to each side and 1 below, on the 0.5 building grid.
 
     /// <summary>The budget on the label, one frame after the last input.</summary>
     private static int ShownBudget()
@@ -106,6 +106,24 @@ public class BuildingTests : GameTest
         Assert.Empty(handler.Wheels);
         Tap(right.transform.position);
         Assert.Single(handler.Wheels);
+    }
+
+    [Fact]
+    public void WithTheGridOnTapsSnapToItsCrossingsAndStillSelectTheRobotsAnchors()
+    {
+        OpenStage("Moon", 1);
+        var handler = Handler;
+        Do("send Stage grid true");
+
+        Tap(handler.Anchors[1].transform.position + new Vector3(0.15f, 0.15f, 0));
+        Assert.Same(handler.Anchors[1], handler.SelectedAnchor);
+        Tap(handler.Anchors[0].transform.position + new Vector3(-0.15f, 0.15f, 0));
+        Assert.Same(handler.Anchors[0], handler.SelectedAnchor);
+        Assert.Single(handler.AllJoints);
+
+        Tap(NearBot(-2.2f, 0.8f));
+        Assert.Equal(NearBot(-2, 1), handler.Anchors[2].transform.position);
+        Assert.Same(handler.Anchors[0], handler.AllJoints[1].a);
     }
 
     [Fact]
