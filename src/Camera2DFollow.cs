@@ -154,9 +154,12 @@ public class Camera2DFollow : MonoBehaviour
             _camera.orthographicSize = Mathf.Lerp(currentSize, targetSize, time);
         }
         // The clamp range and width are recomputed every frame because they depend on the current
-        // orthographic size.
-        maxX = Ground.GetComponent<Renderer>().bounds.size.x / 2 - (Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, 0)).x - Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x) / 2 - 0.2f;
-        minX = -maxX;
+        // orthographic size, once Ground is set.
+        if (Ground != null)
+        {
+            maxX = Ground.GetComponent<Renderer>().bounds.size.x / 2 - (Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, 0)).x - Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x) / 2 - 0.2f;
+            minX = -maxX;
+        }
         CameraW = (Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, 0)) - Camera.main.ScreenToWorldPoint(new Vector2(0, 0))).x;
     }
 

@@ -256,9 +256,8 @@ public class GameManager {
 
         int result = 0;
 
-        // Only the first five planet values (Moon through Callisto) are counted, so badges earned
-        // on Trappis never add to TotalBadgets.
-        for (int i = 0; i < 5; ++i) {
+        // Every planet, Moon through Trappis, is counted.
+        for (int i = 0; i < 6; ++i) {
             PLanetType planet = (PLanetType)i;
             result += CalcBadgets(planet);
         }

@@ -115,6 +115,7 @@ public class PlanetMenu : MonoBehaviour {
         // Restores the planet the player last chose. The highlight moves 80 units per index, the
         // same step that moveHL_right and moveHL_pos use. Index 0 leaves it where it is.
         selectedPos = slctLvl.selectedLevel;
+        backgroundTargetPos = backgroundOrigin + 0.5f * selectedPos;
         switch (selectedPos)
         {
             case 1:
@@ -231,8 +232,6 @@ public class PlanetMenu : MonoBehaviour {
             // is nudged 4 units to the right.
             moonProgress.DoUI(planetObjects[0].transform.position.x + 4f, planetObjects[0].transform.position.y + Screen.height * 0.185f, GameManager.PLanetType.Moon);
         }
-        
-        badgetInfo.DoUI(GameManager.Instance.TotalBadgets, Time.deltaTime, null, null);
 
         // Integer division is applied before Min. At 1920x1080 this gives min(192, 180) = 180
         // pixels. The margin is 2% of the width, or 38.4 pixels.
@@ -516,7 +515,7 @@ public class PlanetMenu : MonoBehaviour {
             // so the second slide feels quicker.
             if (useSecond)
             {
-                time = (Time.time - startTime) / secondDuration;
+                time = Mathf.Clamp01((Time.time - startTime) / secondDuration);
                 time = Mathf.Sin(time * Mathf.PI * 0.5f);
             }
             else
@@ -562,7 +561,7 @@ public class PlanetMenu : MonoBehaviour {
             // setMove has already set a target of +0.5, and this callback replaces it. The order
             // of the two calls decides the final target.
             setBackground(() => {
-                backgroundTargetPos = backgroundCurrentPos - 0.5f;
+                backgroundTargetPos = backgroundCurrentPos + 0.5f;
             });
             // isMoving still holds last frame's state here. A press during a running slide
             // switches that slide to the second curve.
@@ -578,7 +577,7 @@ public class PlanetMenu : MonoBehaviour {
             selectedPos--;
             moveHL_left();
             setBackground(() => {
-                backgroundTargetPos = backgroundCurrentPos + 0.5f;
+                backgroundTargetPos = backgroundCurrentPos - 0.5f;
             });
             checkMove();
         }

@@ -24,8 +24,8 @@ public class PlanetMoveController : MonoBehaviour {
         // Only four slide positions are defined here, so selectedPos must stay within 0 to 3.
         // moveRight and moveLeft do not check this.
         positions = new float[] { a.width / 2, -(a.width / 2), -(a.width * 1.5f), -(a.width * 2.5f) };
-        // Screen width is used as the height of the row.
-        canvasY = a.width / 2;
+        // The row sits at half the screen height.
+        canvasY = a.height / 2;
     }
 	
 	// Update is called once per frame
@@ -34,11 +34,11 @@ public class PlanetMoveController : MonoBehaviour {
     }
 
     public void move() {
-        // Once time reaches exactly 1, the easing stops being recomputed and the lerp holds at its
-        // end.
+        // The elapsed ratio is clamped to 1, so time reaches exactly 1; then the easing stops
+        // being recomputed and the lerp holds at its end.
         if (time != 1f)
         {
-            time = (Time.time - startTime) / duration;
+            time = Mathf.Clamp01((Time.time - startTime) / duration);
             time = Mathf.Sin(time * Mathf.PI * 0.5f);
             time = time * time * time * (time * (6f * time - 15f) + 10f);
         }

@@ -18,6 +18,11 @@ public class RewardAd
         {
             Advertisement.Show(zone, options);
         }
+        else
+        {
+            // No ad to show: the caller goes on at once.
+            callback();
+        }
     }
 
     // Process the reward

@@ -275,6 +275,7 @@ public class Rocket : MonoBehaviour
         JointAngleLimits2D limits = new JointAngleLimits2D();
         limits.max = 0;
         limits.min = 0;
+        joint.limits = limits;
 
         joint.useMotor = false;
         // if it is not the model of the ball, it needs collider(circle)

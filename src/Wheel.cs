@@ -43,6 +43,7 @@ public class Wheel : MonoBehaviour
     private static Sprite _wheelTex;
     private static Sprite _rollTex;
     private static Material _dust;
+    private static GameManager.PLanetType _dustPlanet;
     private ParticleSystem _particles;
     private static PhysicsMaterial2D _wheelMaterial;
 
@@ -82,10 +83,10 @@ public class Wheel : MonoBehaviour
     {
         get
         {
-            if (_dust == null)
+            if (_dust == null || _dustPlanet != GameManager.Instance.Planet)
             {
-                // Cached statically on first use, so the dust material of the first planet played
-                // is kept for later planets.
+                // Cached statically and loaded again when the planet changes.
+                _dustPlanet = GameManager.Instance.Planet;
                 _dust = Resources.Load<Material>("Materials/" + GameManager.Instance.Planet.ToString().ToLower() + "_dust");
             }
             return _dust;

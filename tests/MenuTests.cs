@@ -116,6 +116,16 @@ public class MenuTests : GameTest
         Do("send PlanetMenu moveLeft");
         Do("wait 1.5");
         Assert.Equal(Screen.width / 2f, GameObject.Find("Callisto").transform.position.x, 0.5f);
+
+        // A slide turned mid-way takes the quicker curve and stops on its planet at 30 frames a
+        // second too, whose frames step past the curve's end.
+        Do("send PlanetMenu moveLeft");
+        Do("send PlanetMenu moveLeft");
+        for (int i = 0; i < 100; i++)
+        {
+            PlayerLoop.Frame(1f / 30);
+        }
+        Assert.Equal(Screen.width / 2f, GameObject.Find("Europa").transform.position.x, 0.5f);
     }
 
     [Fact]

@@ -128,19 +128,19 @@ public class ProgressTests : GameTest
     }
 
     [Fact]
-    public void TrappisBadgesAreLeftOutOfTheTotalAndAddedCoinsCount()
+    public void TrappisBadgesAndAddedCoinsCountInTheTotal()
     {
         Game.Planet = Planet.Trappis;
         Game.Stage = 1;
         Finish(0, 0);
         Assert.True(Game.SavedData.IsStageCompleted(Planet.Trappis, 1));
         Assert.True(Game.EarnedSuccessBadget && Game.EarnedBudgetBadget);
-        Assert.Equal(0, Game.EarnedBadgets);
-        Assert.Equal(0, Game.TotalBadgets);
+        Assert.Equal(4, Game.EarnedBadgets);
+        Assert.Equal(4, Game.TotalBadgets);
 
         Game.AddCoins();
         Game.Planet = Planet.Mars;
         Finish(0, 0);
-        Assert.Equal(34, Game.TotalBadgets);
+        Assert.Equal(38, Game.TotalBadgets);
     }
 }
