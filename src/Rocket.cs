@@ -45,7 +45,7 @@ public class Rocket : MonoBehaviour
     const float ROCKET_FORCE = 75.0f;
     // ================ Texture pre-loading ===========================
     static Sprite _rocketTex;
-    static Sprite RocketTexture
+    public static Sprite RocketTexture
     {
         get
         {

@@ -53,7 +53,7 @@ public class Wheel : MonoBehaviour
     public static float MotorSpeed = 550;
     private int _collisionNum;
 
-    private static Sprite WheelTexture
+    public static Sprite WheelTexture
     {
         get
         {
@@ -66,7 +66,7 @@ public class Wheel : MonoBehaviour
         }
     }
 
-    private static Sprite RollTexture
+    public static Sprite RollTexture
     {
         get
         {
