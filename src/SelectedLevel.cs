@@ -1,16 +1,16 @@
 using UnityEngine;
 
 public class SelectedLevel : MonoBehaviour {
-    public static SelectedLevel stuff;
+    public static SelectedLevel Instance;
     public int selectedLevel { get; set; }
 	// Use this for initialization
 	void Awake () {
-        if (stuff == null)
+        if (Instance == null)
         {
-            stuff = this;
+            Instance = this;
             DontDestroyOnLoad(transform.gameObject);
         }
-        else if (stuff != this)
+        else if (Instance != this)
         {
             Destroy(gameObject);
         }
