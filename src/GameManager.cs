@@ -200,7 +200,7 @@ public class GameManager {
             // The time badge is awarded only the first time a run meets the limit: a stored best
             // time already at or under the limit means the badge was earned before and is not
             // reported again.
-            EarnedTimeBadget = Time <= GetTimeLimit(Planet, Stage) && (bestTime == null || (bestTime > GetTimeLimit(Planet, Stage))) ? true : false;
+            EarnedTimeBadget = Time <= GetTimeLimit(Planet, Stage) && (bestTime == null || (bestTime > GetTimeLimit(Planet, Stage)));
 
             // The best time is saved after the badge check, because the check must compare against
             // the previous record and not this run.
@@ -212,7 +212,7 @@ public class GameManager {
 
             // Same first-time rule as the time badge; with a damage limit of 0 the run must take
             // no damage at all to earn it.
-            EarnedDamageBadget = Damage <= GetDamageLimit(Planet, Stage) && (bestDamage == null || (bestDamage > GetDamageLimit(Planet, Stage))) ? true : false;
+            EarnedDamageBadget = Damage <= GetDamageLimit(Planet, Stage) && (bestDamage == null || (bestDamage > GetDamageLimit(Planet, Stage)));
 
             if (bestDamage == null || (bestDamage != null && Damage < bestDamage)) {
                 SavedData.SetBestDamage(Planet, Stage, Damage); 
@@ -222,7 +222,7 @@ public class GameManager {
 
 
             // Same first-time rule as the time badge, applied to the amount spent on the stage.
-            EarnedBudgetBadget = Budget <= GetBudgetLimit(Planet, Stage) && (bestBudget == null || (bestBudget > GetBudgetLimit(Planet, Stage))) ? true : false;
+            EarnedBudgetBadget = Budget <= GetBudgetLimit(Planet, Stage) && (bestBudget == null || (bestBudget > GetBudgetLimit(Planet, Stage)));
             if (bestBudget == null || (bestBudget != null && Budget < bestBudget)) {
                 SavedData.SetBestBudget(Planet, Stage, Budget);   
             }
