@@ -68,9 +68,9 @@ public class PlanetMenu : MonoBehaviour {
         // every scene change, and Start reads it back.
         slctLvl = GameObject.Find("Testi").GetComponent<SelectedLevel>();
         canvasY = height / 2;
-        // Subtracting a negative adds 10%. This puts the planet row slightly above mid-screen: at
-        // height 1920, 960 + 96 = 1056.
-        canvasYTen = canvasY - -(canvasY / 100 * 10);
+        // Adding 10% puts the planet row slightly above mid-screen: at height 1920, 960 + 96 =
+        // 1056.
+        canvasYTen = canvasY + canvasY / 100 * 10;
         // Each entry is the x of the planets container that centres one planet on screen, because
         // planet i sits width*i to the right of positions[0]. At width 1080 these are 540, -540,
         // -1620, -2700, -3780 and -4860, so index = planet order.
