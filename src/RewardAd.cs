@@ -13,7 +13,7 @@ public class RewardAd
     public static void ShowAd(System.Action callback,string zone = "rewardedVideo")
     {
         _callback = callback;
-        var options = new ShowOptions { resultCallback = AdCallbackhanler };
+        var options = new ShowOptions { resultCallback = AdCallbackHandler };
         if (Advertisement.IsReady(zone))
         {
             Advertisement.Show(zone, options);
@@ -27,7 +27,7 @@ public class RewardAd
 
     // Process the reward
     // If the player watch the ad complete, add 2 coins to player
-    static void AdCallbackhanler(ShowResult result)
+    static void AdCallbackHandler(ShowResult result)
     {
         switch (result)
         {
