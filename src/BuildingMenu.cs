@@ -587,8 +587,7 @@ public class BuildingMenu
 
 
         }
-            // The map button sits outside the build-only block, so it is drawn during runs as
-            // well.
+            // Like the badge button, the map button is drawn only while building.
             GUI.skin = BallSkin;
             if (GUI.RepeatButton(new Rect(ScreenW - interval - size + movement, ScreenH - size - interval, size, size), MapTexture))
         {
