@@ -166,8 +166,6 @@ public class Camera2DFollow : MonoBehaviour
 
     private void Update()
     {
-        Vector3 point = _camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
-        Vector3 p2 = _camera.ScreenToWorldPoint(new Vector3(0, 0, 0));
         UpdateSize();
 
         if (_initialized)
